@@ -35,6 +35,9 @@ namespace AutoScreenCapture2
             string lpszOutput, 
             IntPtr lpInitData);
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteDC(IntPtr hdc);
+
         public ScreenCapture()
         {
             this.g1 = null;
@@ -51,6 +54,8 @@ namespace AutoScreenCapture2
 
         ~ScreenCapture()
         {
+            this.g1?.Dispose();
+            DeleteDC(this.dc1);
             this.g1 = null;
             this.g2 = null;
             this.bmp = null;
@@ -65,10 +70,11 @@ namespace AutoScreenCapture2
             try
             {
                 this.imageFormat = format;
-                // A new Graphics is made on every call and the previous one is not disposed.
+                // A new Graphics is made on every call, and the previous one is disposed.
+                this.g2?.Dispose();
                 this.g2 = Graphics.FromImage(this.bmp);
 
-                this.dc1 = this.g1.GetHdc();
+                IntPtr hdc1 = this.g1.GetHdc();
                 IntPtr dc2 = this.g2.GetHdc();
 
                 // Copies the primary screen's width and height from the display DC into the
@@ -79,14 +85,14 @@ namespace AutoScreenCapture2
                     0,
                     Screen.PrimaryScreen.Bounds.Width,
                     Screen.PrimaryScreen.Bounds.Height,
-                    this.dc1,
+                    hdc1,
                     0,
                     0,
                     13369376);
 
                 // Each DC must be released before Graphics or the bitmap is used again; a held DC
                 // blocks further drawing on that object.
-                this.g1.ReleaseHdc(this.dc1);
+                this.g1.ReleaseHdc(hdc1);
                 this.g2.ReleaseHdc(dc2);
 
                 this.g1.Flush();

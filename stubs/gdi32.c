@@ -1,8 +1,8 @@
 /*
- * Stand-in for Windows' gdi32.dll CreateDC, for Mono on X11 only (BitBlt stays with libgdiplus).
- * CreateDC("DISPLAY", ...) opens the X display that DISPLAY names and returns a GDI+ graphics over
- * its root window, which Mono's Graphics.FromHdc and libgdiplus's BitBlt accept as a DC.
- * Any other driver, or no display, gives NULL.
+ * Stand-in for Windows' gdi32.dll CreateDC and DeleteDC, for Mono on X11 only (BitBlt stays with
+ * libgdiplus). CreateDC("DISPLAY", ...) opens the X display that DISPLAY names, once, and returns a
+ * GDI+ graphics over its root window, which Mono's Graphics.FromHdc and libgdiplus's BitBlt accept
+ * as a DC; DeleteDC frees that graphics. Any other driver, or no display, gives NULL.
  */
 #include <stdint.h>
 #include <string.h>
@@ -18,15 +18,17 @@ struct GdiplusStartupInput
 
 int GdiplusStartup(uintptr_t *token, const struct GdiplusStartupInput *input, void *output);
 int GdipCreateFromXDrawable_linux(Drawable drawable, Display *display, void **graphics);
+int GdipDeleteGraphics(void *graphics);
+
+static Display *display;
 
 void *CreateDC(const char *driver, const char *device, const char *output, const void *initData)
 {
     struct GdiplusStartupInput input = { 1, NULL, 0, 0 };
     uintptr_t token;
     void *graphics = NULL;
-    Display *display;
 
-    if (driver == NULL || strcmp(driver, "DISPLAY") != 0 || (display = XOpenDisplay(NULL)) == NULL)
+    if (driver == NULL || strcmp(driver, "DISPLAY") != 0 || (display == NULL && (display = XOpenDisplay(NULL)) == NULL))
     {
         return NULL;
     }
@@ -35,8 +37,12 @@ void *CreateDC(const char *driver, const char *device, const char *output, const
     GdiplusStartup(&token, &input, NULL);
     if (GdipCreateFromXDrawable_linux(DefaultRootWindow(display), display, &graphics) != 0)
     {
-        XCloseDisplay(display);
         return NULL;
     }
     return graphics;
+}
+
+int DeleteDC(void *dc)
+{
+    return dc != NULL && GdipDeleteGraphics(dc) == 0;
 }
