@@ -40,24 +40,24 @@ namespace AutoScreenCapture2
 
         public ScreenCapture()
         {
-            this.g1 = null;
-            this.g2 = null;
+            this.displayGraphics = null;
+            this.bitmapGraphics = null;
             this.bmp = null;
             this.imageFormat = null;
 
             // The display DC covers the whole desktop, but the bitmap below is sized only to the
             // primary screen, so captures always start at origin 0,0.
-            this.dc1 = CreateDC("DISPLAY", null, null, IntPtr.Zero);
-            this.g1 = Graphics.FromHdc(this.dc1);
-            this.bmp = new Bitmap(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height, this.g1);
+            this.displayDC = CreateDC("DISPLAY", null, null, IntPtr.Zero);
+            this.displayGraphics = Graphics.FromHdc(this.displayDC);
+            this.bmp = new Bitmap(Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height, this.displayGraphics);
         }
 
         ~ScreenCapture()
         {
-            this.g1?.Dispose();
-            DeleteDC(this.dc1);
-            this.g1 = null;
-            this.g2 = null;
+            this.displayGraphics?.Dispose();
+            DeleteDC(this.displayDC);
+            this.displayGraphics = null;
+            this.bitmapGraphics = null;
             this.bmp = null;
         }
 
@@ -71,32 +71,32 @@ namespace AutoScreenCapture2
             {
                 this.imageFormat = format;
                 // A new Graphics is made on every call, and the previous one is disposed.
-                this.g2?.Dispose();
-                this.g2 = Graphics.FromImage(this.bmp);
+                this.bitmapGraphics?.Dispose();
+                this.bitmapGraphics = Graphics.FromImage(this.bmp);
 
-                IntPtr hdc1 = this.g1.GetHdc();
-                IntPtr dc2 = this.g2.GetHdc();
+                IntPtr displayHdc = this.displayGraphics.GetHdc();
+                IntPtr bitmapHdc = this.bitmapGraphics.GetHdc();
 
                 // Copies the primary screen's width and height from the display DC into the
                 // bitmap, pixel for pixel.
                 BitBlt(
-                    dc2,
+                    bitmapHdc,
                     0,
                     0,
                     Screen.PrimaryScreen.Bounds.Width,
                     Screen.PrimaryScreen.Bounds.Height,
-                    hdc1,
+                    displayHdc,
                     0,
                     0,
                     13369376);
 
                 // Each DC must be released before Graphics or the bitmap is used again; a held DC
                 // blocks further drawing on that object.
-                this.g1.ReleaseHdc(hdc1);
-                this.g2.ReleaseHdc(dc2);
+                this.displayGraphics.ReleaseHdc(displayHdc);
+                this.bitmapGraphics.ReleaseHdc(bitmapHdc);
 
-                this.g1.Flush();
-                this.g2.Flush();
+                this.displayGraphics.Flush();
+                this.bitmapGraphics.Flush();
 
                 return true;
             }
@@ -161,9 +161,9 @@ namespace AutoScreenCapture2
             }
         }
 
-        private IntPtr dc1;
-        private Graphics g1;
-        private Graphics g2;
+        private IntPtr displayDC;
+        private Graphics displayGraphics;
+        private Graphics bitmapGraphics;
         private Bitmap bmp;
         private string imageFormat;
     }
