@@ -88,7 +88,7 @@ namespace AutoScreenCapture2
                     displayHdc,
                     0,
                     0,
-                    13369376);
+                    (int)CopyPixelOperation.SourceCopy);
 
                 // Each DC must be released before Graphics or the bitmap is used again; a held DC
                 // blocks further drawing on that object.
